@@ -15,7 +15,7 @@ namespace Zenvovex.DataLayer
     using Newtonsoft.Json;
     using Zenvovex.Common;
     using Zenvovex.Models;
-    using Zenvovex.Models.GalileoFormatSchemas;
+    using static Zenvovex.Models.GalileoFormatSchemas;
     using Travelport.Smartpoint.CommonLibrary.Helpers;
     using Travelport.Smartpoint.CommonLibrary.Model;
     using Travelport.Smartpoint.Helpers.UI;

@@ -1,10 +1,9 @@
 using System;
 using System.Windows.Input;
 using Zenvovex.Common;
-using Travelport.MvvmHelper;
+using Zenvovex.Command;
 using Travelport.MvvmHelper.ViewModels;
 using Travelport.Smartpoint.Helpers.UI;
-using Travelport.Smartpoint.ToolbarModel.Models;
 
 namespace Zenvovex.ViewModels
 {
