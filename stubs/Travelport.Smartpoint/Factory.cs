@@ -48,6 +48,39 @@ namespace Travelport.TravelData
     }
 }
 
+namespace Travelport.TravelData
+{
+    public class HotelProperty
+    {
+        public HotelProperty(string propertyNumber, DateTime startDate, DateTime endDate)
+        {
+            PropertyNumber = propertyNumber;
+            StartDate = startDate;
+            EndDate = endDate;
+        }
+
+        public string PropertyNumber { get; private set; }
+        public DateTime StartDate { get; private set; }
+        public DateTime EndDate { get; private set; }
+    }
+
+    /// <summary>A hotel property's description as the host's hotel database holds it.</summary>
+    public class HotelPropertyDescription
+    {
+        public string ShortName { get; set; }
+        public TimeSpan? CheckInTime { get; set; }
+        public TimeSpan? CheckOutTime { get; set; }
+        public string PhoneNumber { get; set; }
+        public string FaxNumber { get; set; }
+        public List<string> AddressLines { get; set; } = new List<string>();
+    }
+
+    public class HotelDescriptionResponse
+    {
+        public HotelPropertyDescription Property { get; set; }
+    }
+}
+
 namespace Travelport.TravelData.Factory
 {
     public abstract class CommunicationFactory
@@ -56,6 +89,16 @@ namespace Travelport.TravelData.Factory
         public BookingFile CurrentBookingFile { get; set; }
 
         public SessionInformation Session { get; set; } = new SessionInformation();
+
+        /// <summary>The host's hotel database, by property number.</summary>
+        public Dictionary<string, HotelPropertyDescription> HotelProperties { get; } = new Dictionary<string, HotelPropertyDescription>();
+
+        public HotelDescriptionResponse GetHotelDescriptionCategories(HotelProperty property)
+        {
+            HotelPropertyDescription description;
+            HotelProperties.TryGetValue(property.PropertyNumber, out description);
+            return new HotelDescriptionResponse { Property = description };
+        }
 
         public SessionInformation GetSessionInformation()
         {

@@ -24,6 +24,12 @@ namespace Travelport.Smartpoint.Helpers.UI
 
     public class Connection
     {
+        public Connection()
+        {
+            // The connection's factory reports the session the agent is signed on to.
+            CommunicationFactory.Session = HostUserSettings.CurrentSession;
+        }
+
         public HostUserSettings HostUserSettings { get; set; } = new HostUserSettings();
         public CommunicationFactory CommunicationFactory { get; set; } = new GalileoDesktopFactory();
     }
@@ -136,9 +142,25 @@ namespace Travelport.Smartpoint.Helpers.PNR
     {
         public static PnrHelper Instance { get; } = new PnrHelper();
 
+        public PnrViewerControl CurrentPnrViewerControl
+        {
+            get { return new PnrViewerControl { BookingFile = UIHelper.Instance.CurrentTEControl.Connection.CommunicationFactory.CurrentBookingFile }; }
+        }
+
         public BookingFile RefreshCurrentBookingFile(bool refresh, TEControl control, Connection connection)
         {
-            return ((GalileoDesktopFactory)connection.CommunicationFactory).CurrentBookingFile;
+            return connection.CommunicationFactory.CurrentBookingFile;
         }
+
+        public BookingFile RefreshCurrentBookingFile()
+        {
+            var control = UIHelper.Instance.CurrentTEControl;
+            return RefreshCurrentBookingFile(true, control, control.Connection);
+        }
+    }
+
+    public class PnrViewerControl
+    {
+        public BookingFile BookingFile { get; set; }
     }
 }

@@ -15,9 +15,14 @@ namespace Zenvovex.Tests
             get { return (GalileoDesktopFactory)UIHelper.Instance.CurrentTEControl.Connection.CommunicationFactory; }
         }
 
+        /// <summary>Signs the agent on and opens the booking.</summary>
         public static BookingFile Open(BookingFile booking)
         {
             UIHelper.Instance.Messages.Clear();
+            var settings = UIHelper.Instance.CurrentTEControl.Connection.HostUserSettings;
+            settings.CurrentPcc = "7ABC";
+            settings.CurrentSession.ActiveArea = new WorkArea { AgentPcc = "7ABC", SignOnIdentifier = "ZZ123AB", AgentInitials = "AB" };
+            settings.CurrentAgencyInformation = new AgencyInformation { Name = "Test Travel", City = "London", Country = new Country { Name = "United Kingdom" } };
             Factory.CurrentBookingFile = booking;
             return booking;
         }
@@ -55,7 +60,7 @@ namespace Zenvovex.Tests
                     },
                     new OtherSegment { SegmentNumber = 3, StatusCode = "GK", Text = "HTL HK1 NYC 14MAR-PASSIVE" }
                 },
-                Remarks = new List<BookingFileRemark> { new BookingFileRemark { Text = "CALL ANNA ON +44 7700 900123" } }
+                Remarks = new List<BookingFileRemark> { new BookingFileRemark { Text = "CALL PAX ON +44 7700 900123" } }
             };
             booking.Tickets.Add(new TicketRecord
             {
