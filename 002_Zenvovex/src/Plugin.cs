@@ -6,9 +6,7 @@ using Zenvovex.Common;
 using Travelport.Smartpoint.Attributes;
 using Travelport.Smartpoint.Common;
 using Travelport.Smartpoint.Controls;
-using Travelport.Smartpoint.Extensibility.Environments;
 using Travelport.Smartpoint.Helpers.Core;
-using Travelport.Smartpoint.Helpers.REST;
 using Travelport.Smartpoint.Helpers.UI;
 
 namespace Zenvovex

@@ -5,6 +5,7 @@
 // state through it. Types kept in fields outside windows load under Mono: no WPF base classes.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Threading;
 using Travelport.Smartpoint.Controls;
 using Travelport.TravelData;
@@ -34,7 +35,29 @@ namespace Travelport.Smartpoint.Helpers.UI
         public CommunicationFactory CommunicationFactory { get; set; } = new GalileoDesktopFactory();
     }
 
-    public class SmartTerminalWindow
+    public interface ISmartpointWindow
+    {
+    }
+
+    /// <summary>A window the host makes for a plug-in's browser content.</summary>
+    public interface ISmartBrowserWindow
+    {
+        string Title { get; set; }
+        double Width { get; set; }
+        double Height { get; set; }
+        System.Windows.WindowStartupLocation WindowStartupLocation { get; set; }
+        System.Windows.Window Owner { get; set; }
+        object Content { get; set; }
+        event EventHandler Closed;
+        void Show();
+        void Close();
+    }
+
+    internal class SmartBrowserWindow : System.Windows.Window, ISmartBrowserWindow
+    {
+    }
+
+    public class SmartTerminalWindow : ISmartpointWindow
     {
         public Dictionary<object, object> Resources { get; } = new Dictionary<object, object>();
         public List<object> LeftToolbar { get; } = new List<object>();
@@ -86,6 +109,17 @@ namespace Travelport.Smartpoint.Helpers.UI
         {
             ToolsMenu.Add(item);
         }
+
+        public ISmartBrowserWindow CreateNewSmartBrowserWindow(string keyword)
+        {
+            return new SmartBrowserWindow();
+        }
+
+        /// <summary>The WPF window that hosts the given host window, if any.</summary>
+        public System.Windows.Window GetOwnerWindow(ISmartpointWindow window)
+        {
+            return System.Windows.Application.Current == null ? null : System.Windows.Application.Current.MainWindow;
+        }
     }
 }
 
@@ -115,17 +149,101 @@ namespace Travelport.Smartpoint.Controls
     }
 }
 
+namespace Travelport.Smartpoint.Common
+{
+    using Travelport.Smartpoint.Helpers.Core;
+
+    /// <summary>Base of the class the host loads from a plug-in and starts with Execute.</summary>
+    public abstract class HostPlugin
+    {
+        public abstract void Execute();
+    }
+
+    public class TerminalEventArgs : EventArgs
+    {
+        public string TerminalEntry { get; set; }
+        public List<string> TerminalResponse { get; set; }
+        public bool Handled { get; set; }
+    }
+}
+
+namespace Travelport.Smartpoint.Attributes
+{
+    [AttributeUsage(AttributeTargets.Class)]
+    public class SmartPointPluginAttribute : Attribute
+    {
+        public string Developer { get; set; }
+        public string Company { get; set; }
+        public string Description { get; set; }
+        public string Version { get; set; }
+        public string Build { get; set; }
+    }
+}
+
 namespace Travelport.Smartpoint.Helpers.Core
 {
+    using Travelport.Smartpoint.Common;
     using Travelport.Smartpoint.Helpers.UI;
+
+    public class CoreHelperEventArgs : EventArgs
+    {
+    }
+
+    public class TerminalCommunication
+    {
+        public event EventHandler<TerminalEventArgs> OnTerminalPreSend;
+        public event EventHandler<TerminalEventArgs> OnTerminalPreResponse;
+
+        internal bool RaisePreSend(TerminalEventArgs e)
+        {
+            OnTerminalPreSend?.Invoke(this, e);
+            return e.Handled;
+        }
+
+        internal void RaisePreResponse(TerminalEventArgs e)
+        {
+            OnTerminalPreResponse?.Invoke(this, e);
+        }
+    }
 
     public class CoreHelper
     {
         public static CoreHelper Instance { get; } = new CoreHelper();
 
+        public event EventHandler<CoreHelperEventArgs> OnSmartpointReady;
+        public TerminalCommunication TerminalCommunication { get; } = new TerminalCommunication();
+
+        /// <summary>The host's UI and terminal are ready: raised once after the plug-ins' Execute.</summary>
+        public void RaiseSmartpointReady()
+        {
+            OnSmartpointReady?.Invoke(this, new CoreHelperEventArgs());
+        }
+
+        /// <summary>
+        /// Sends an entry as if the agent typed it: plug-ins see it first through OnTerminalPreSend;
+        /// an entry they do not handle goes to the host's connection, and its reply is shown after
+        /// OnTerminalPreResponse.
+        /// </summary>
         public void SendHostCommand(string command, TEControl control, bool showInTE)
         {
-            control.Output.Add(command);
+            if (showInTE)
+            {
+                control.Output.Add(command);
+            }
+
+            var entry = new TerminalEventArgs { TerminalEntry = command };
+            if (TerminalCommunication.RaisePreSend(entry))
+            {
+                return;
+            }
+
+            var factory = control.Connection.CommunicationFactory as GalileoDesktopFactory;
+            var reply = new TerminalEventArgs { TerminalEntry = command, TerminalResponse = factory == null ? new List<string>() : factory.SendTerminalCommand(command).ToList() };
+            TerminalCommunication.RaisePreResponse(reply);
+            foreach (var line in reply.TerminalResponse)
+            {
+                UIHelper.Instance.AddMessageInTerminal(line, control, false);
+            }
         }
 
         public void DoEvents()
