@@ -42,6 +42,16 @@ namespace CefSharp
         bool OnPreKeyEvent(IWebBrowser browserControl, IBrowser browser, KeyType type, int windowsKeyCode, int nativeKeyCode, CefEventFlags modifiers, bool isSystemKey, ref bool isKeyboardShortcut);
     }
 
+    public class JavascriptMessageReceivedEventArgs : EventArgs
+    {
+        public object Message { get; set; }
+    }
+
+    public class LoadingStateChangedEventArgs : EventArgs
+    {
+        public bool IsLoading { get; set; }
+    }
+
     public class BindingOptions
     {
         public static BindingOptions DefaultBinder { get; } = new BindingOptions();
@@ -116,6 +126,10 @@ namespace CefSharp.Wpf
         public IJavascriptObjectRepository JavascriptObjectRepository { get; } = new JavascriptObjectRepository();
         public IKeyboardHandler KeyboardHandler { get; set; }
         public string Address { get; set; }
+#pragma warning disable CS0067
+        public event EventHandler<LoadingStateChangedEventArgs> LoadingStateChanged;
+        public event EventHandler<JavascriptMessageReceivedEventArgs> JavascriptMessageReceived;
+#pragma warning restore CS0067
 
         public void Dispose()
         {

@@ -5,12 +5,13 @@ using System.Collections.Generic;
 
 namespace Travelport.TravelData
 {
+    using System.Collections.ObjectModel;
     using Travelport.TravelData.Air;
 
     public class AirFiledFareQuote
     {
         public int Number { get; set; }
-        public List<int> SegmentNumbers { get; set; } = new List<int>();
+        public ReadOnlyCollection<int> SegmentNumbers { get; set; } = new List<int>().AsReadOnly();
         public List<AdditionalPassengerInformation> AdditionalPassengerInformation { get; set; } = new List<AdditionalPassengerInformation>();
         public List<AirFiledFare> Fares { get; set; } = new List<AirFiledFare>();
     }

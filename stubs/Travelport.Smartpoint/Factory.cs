@@ -72,12 +72,25 @@ namespace Travelport.TravelData
         public TimeSpan? CheckOutTime { get; set; }
         public string PhoneNumber { get; set; }
         public string FaxNumber { get; set; }
-        public List<string> AddressLines { get; set; } = new List<string>();
+        public ReadOnlyCollection<string> AddressLines { get; set; } = new List<string>().AsReadOnly();
     }
 
     public class HotelDescriptionResponse
     {
         public HotelPropertyDescription Property { get; set; }
+    }
+}
+
+namespace Travelport.TravelData.Search
+{
+    public class HotelDescriptionRequest
+    {
+        public HotelDescriptionRequest(HotelProperty property)
+        {
+            Property = property;
+        }
+
+        public HotelProperty Property { get; private set; }
     }
 }
 
@@ -98,6 +111,22 @@ namespace Travelport.TravelData.Factory
             HotelPropertyDescription description;
             HotelProperties.TryGetValue(property.PropertyNumber, out description);
             return new HotelDescriptionResponse { Property = description };
+        }
+
+        public HotelDescriptionResponse GetHotelDescription(HotelProperty property, string category)
+        {
+            return GetHotelDescriptionCategories(property);
+        }
+
+        public HotelDescriptionResponse GetHotelAdvertiserDescription(Search.HotelDescriptionRequest request)
+        {
+            return GetHotelDescriptionCategories(request.Property);
+        }
+
+        /// <summary>The host loads a segment's details (legs, equipment) from its connection; the
+        /// stand-in's segments already hold theirs.</summary>
+        public void SetSegmentDetails(Segment segment)
+        {
         }
 
         public SessionInformation GetSessionInformation()
@@ -146,7 +175,7 @@ namespace Travelport.TravelData.Factory
                     var seg = Add(valid, "AirSegInfo", null);
                     Add(seg, "CouponNum", (++coupon).ToString());
                     Add(seg, "AirV", segment.CarrierCode);
-                    Add(seg, "FltNum", segment.FlightNumber);
+                    Add(seg, "FltNum", segment.FlightNumber.ToString());
                     Add(seg, "StartAirp", segment.OriginAirport);
                     Add(seg, "EndAirp", segment.DestinationAirport);
                     Add(seg, "Dt", segment.DepartureDate.ToString("yyyyMMdd"));

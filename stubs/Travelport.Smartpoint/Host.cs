@@ -110,6 +110,12 @@ namespace Travelport.Smartpoint.Helpers.UI
             ToolsMenu.Add(item);
         }
 
+        /// <summary>The host's airline logo address; the stand-in has no logos.</summary>
+        public static string GetAirlineLogoUrl(string airlineCode, bool small)
+        {
+            return string.Empty;
+        }
+
         public ISmartBrowserWindow CreateNewSmartBrowserWindow(string keyword)
         {
             return new SmartBrowserWindow();

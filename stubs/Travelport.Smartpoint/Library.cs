@@ -11,10 +11,20 @@ using Travelport.TravelData;
 
 namespace Travelport.TravelData
 {
+    /// <summary>String helpers of the travel data model.</summary>
+    public static class StringExtensions
+    {
+        public static bool IsEmpty(this string value)
+        {
+            return string.IsNullOrEmpty(value);
+        }
+    }
+
     public class AirVendor
     {
         public string Code { get; set; }
         public string Name { get; set; }
+        public string ShortName { get; set; }
     }
 
     public class CarRentalVendor

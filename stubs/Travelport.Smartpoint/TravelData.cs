@@ -38,9 +38,23 @@ namespace Travelport.TravelData
     public class Person
     {
         public int PassengerNumber { get; set; }
+        public int LastNameNumber { get; set; }
+        public int FirstNameNumber { get; set; }
         public string FirstName { get; set; }
         public string LastName { get; set; }
+        public string Prefix { get; set; }
         public string FullName { get { return LastName + "/" + FirstName; } }
+        public string FirstNameAndPrefix { get { return string.IsNullOrEmpty(Prefix) ? FirstName : FirstName + " " + Prefix; } }
+        public PassengerType PassengerType { get; set; }
+        public string Nationality { get; set; }
+        public string NameRemark { get; set; }
+        public List<FrequentFlyerCard> FrequentFlyerCards { get; set; } = new List<FrequentFlyerCard>();
+    }
+
+    public class FrequentFlyerCard
+    {
+        public Vendor Airline { get; set; }
+        public string Number { get; set; }
     }
 
     public class EmailAddress
@@ -49,8 +63,17 @@ namespace Travelport.TravelData
         public bool IsToAddress { get; set; }
     }
 
+    public enum SegmentType
+    {
+        Air,
+        Hotel,
+        CarRental,
+        Other
+    }
+
     public abstract class Segment
     {
+        public abstract SegmentType SegmentType { get; }
         public int SegmentNumber { get; set; }
         public string StatusCode { get; set; }
         public DateTime StartDateTime { get; set; }
@@ -61,42 +84,97 @@ namespace Travelport.TravelData
     {
         public string Code { get; set; }
         public string Name { get; set; }
+        public bool IsAirport { get; set; }
+        public string CityName { get; set; }
+        public string CountryCode { get; set; }
+        public string CountryName { get; set; }
     }
 
     public class Vendor
     {
         public string Code { get; set; }
         public string Name { get; set; }
+        public string ShortName { get; set; }
     }
 
     public class AirSegment : Segment
     {
+        public override SegmentType SegmentType { get { return SegmentType.Air; } }
+        public string SegmentStatusCode { get { return StatusCode; } set { StatusCode = value; } }
         public Vendor Carrier { get; set; }
-        public string FlightNumber { get; set; }
-        public string ClassOfService { get; set; }
+        public int FlightNumber { get; set; }
+        public string BookingClass { get; set; }
         public Location Origin { get; set; }
         public Location Destination { get; set; }
+        public string OriginTerminal { get; set; }
+        public string DestinationTerminal { get; set; }
+        public bool FlightHaveBeenFlown { get; set; }
+        public Vendor OperatedBy { get; set; }
+        public string OperatingFlightName { get; set; }
+        public bool IsOperatedByAnotherCarrier { get { return OperatedBy != null; } }
+        public List<AirSegmentLeg> Legs { get; set; } = new List<AirSegmentLeg>();
+    }
+
+    public class AirSegmentLeg
+    {
+        public Location Origin { get; set; }
+        public Location Destination { get; set; }
+        public string OriginTerminal { get; set; }
+        public string DestinationTerminal { get; set; }
+        public TimeSpan FlightDuration { get; set; }
+        public Vendor Equipment { get; set; }
     }
 
     public class HotelSegment : Segment
     {
+        public override SegmentType SegmentType { get { return SegmentType.Hotel; } }
+        public Vendor Vendor { get; set; }
         public string PropertyName { get; set; }
         public string PropertyNumber { get; set; }
+        public Location PropertyLocation { get; set; }
         public string RateCode { get; set; }
-        public string City { get; set; }
+        public string ConfirmationNumber { get; set; }
+        public int NumberOfNights { get; set; }
+        public int NumberOfPersons { get; set; }
+        public int NumberOfRooms { get; set; }
+    }
+
+    public class CarType
+    {
+        public string Code { get; set; }
+        public string Description { get; set; }
+
+        public override string ToString()
+        {
+            return Code;
+        }
     }
 
     public class CarRentalSegment : Segment
     {
+        public override SegmentType SegmentType { get { return SegmentType.CarRental; } }
+        public string SegmentStatus { get { return StatusCode; } set { StatusCode = value; } }
         public Vendor Vendor { get; set; }
-        public string CarType { get; set; }
-        public string City { get; set; }
+        public CarType CarType { get; set; }
+        public Location Location { get; set; }
+        public Location DropLocation { get; set; }
+        public string RateCode { get; set; }
+        public string ConfirmationNumber { get; set; }
+        public int SegmentNumberOfCars { get; set; }
     }
 
+    /// <summary>A passive segment; SegmentSubtype holds its kind (HTL, CAR, SUR...).</summary>
     public class OtherSegment : Segment
     {
-        public string Text { get; set; }
-        public string City { get; set; }
+        public override SegmentType SegmentType { get { return SegmentType.Other; } }
+        public string SegmentStatusCode { get { return StatusCode; } set { StatusCode = value; } }
+        public string SegmentSubtype { get; set; }
+        public string VendorCode { get; set; }
+        public string Description { get; set; }
+        public Location StartLocation { get; set; }
+        public Location EndLocation { get; set; }
+        public int NumberOfNights { get; set; }
+        public int NumberOfPersons { get; set; }
     }
 
     public class BookingFileVendorLocator
@@ -132,6 +210,7 @@ namespace Travelport.TravelData
 
     public class BookingFileRemark
     {
+        public int Number { get; set; }
         public int? SegmentNumber { get; set; }
         public string Text { get; set; }
     }
@@ -172,7 +251,7 @@ namespace Travelport.TravelData
     public class TicketSegment
     {
         public string CarrierCode { get; set; }
-        public string FlightNumber { get; set; }
+        public int FlightNumber { get; set; }
         public string OriginAirport { get; set; }
         public string DestinationAirport { get; set; }
         public DateTime DepartureDate { get; set; }

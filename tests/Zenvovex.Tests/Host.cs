@@ -49,8 +49,8 @@ namespace Zenvovex.Tests
                 {
                     new AirSegment
                     {
-                        SegmentNumber = 1, StatusCode = "HK", Carrier = new Vendor { Code = "BA" }, FlightNumber = "117",
-                        ClassOfService = "J", Origin = new Location { Code = "LHR" }, Destination = new Location { Code = "JFK" },
+                        SegmentNumber = 1, StatusCode = "HK", Carrier = new Vendor { Code = "BA" }, FlightNumber = 117,
+                        BookingClass = "J", Origin = new Location { Code = "LHR" }, Destination = new Location { Code = "JFK" },
                         StartDateTime = departure, EndDateTime = departure.AddHours(8)
                     },
                     new HotelSegment
@@ -58,14 +58,14 @@ namespace Zenvovex.Tests
                         SegmentNumber = 2, StatusCode = "HK", PropertyName = "HARBOUR HOTEL", PropertyNumber = "12345",
                         RateCode = "A1KRAC", StartDateTime = departure.AddDays(1), EndDateTime = departure.AddDays(4)
                     },
-                    new OtherSegment { SegmentNumber = 3, StatusCode = "GK", Text = "HTL HK1 NYC 14MAR-PASSIVE" }
+                    new OtherSegment { SegmentNumber = 3, StatusCode = "GK", SegmentSubtype = "HTL", VendorCode = "HY", Description = "P-NYC123/CF-4455" }
                 },
                 Remarks = new List<BookingFileRemark> { new BookingFileRemark { Text = "CALL PAX ON +44 7700 900123" } }
             };
             booking.Tickets.Add(new TicketRecord
             {
                 PassengerNumber = 1, AirlineCode = "125", TicketNumber = "1234567890", VendorIssueDate = new DateTime(2027, 1, 5),
-                TicketSegments = { new TicketSegment { CarrierCode = "BA", FlightNumber = "117", OriginAirport = "LHR", DestinationAirport = "JFK", DepartureDate = departure.Date, DepartureTime = "08:30", CouponStatus = "OPEN" } }
+                TicketSegments = { new TicketSegment { CarrierCode = "BA", FlightNumber = 117, OriginAirport = "LHR", DestinationAirport = "JFK", DepartureDate = departure.Date, DepartureTime = "08:30", CouponStatus = "OPEN" } }
             });
             return booking;
         }

@@ -7,6 +7,7 @@ using System.IO;
 using System.Windows;
 using Travelport.Smartpoint.Helpers.UI;
 using Travelport.TravelData;
+using Travelport.MvvmHelper;
 using Travelport.Smartpoint.CommonLibrary.Helpers;
 using System.Text;
 

@@ -133,7 +133,7 @@ namespace Zenvovex.DataLayer
                     item["carrier"] = air.Carrier?.Code;
                     item["carrier_name"] = air.Carrier?.Name;
                     item["flight_number"] = air.FlightNumber;
-                    item["class_of_service"] = air.ClassOfService;
+                    item["booking_class"] = air.BookingClass;
                     item["origin"] = air.Origin?.Code;
                     item["destination"] = air.Destination?.Code;
                     item["status_description"] = this.processdata.GetAirSegmentStatus(segment.StatusCode ?? string.Empty);
@@ -151,12 +151,15 @@ namespace Zenvovex.DataLayer
                     item["type"] = "car";
                     item["vendor"] = car.Vendor?.Code;
                     item["vendor_name"] = car.Vendor == null ? null : this.util.DecodeCarRentalVendorCodes(car.Vendor.Code);
-                    item["car_type"] = car.CarType;
+                    item["car_type"] = car.CarType?.Code;
+                    item["car_description"] = car.CarType?.Description;
                 }
                 else if (segment is OtherSegment other)
                 {
                     item["type"] = "passive";
-                    item["text"] = other.Text;
+                    item["subtype"] = other.SegmentSubtype;
+                    item["vendor_code"] = other.VendorCode;
+                    item["description"] = other.Description;
                 }
 
                 segments.Add(item);

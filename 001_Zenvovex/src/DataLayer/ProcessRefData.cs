@@ -26,7 +26,7 @@ namespace Zenvovex.DataLayer
         /// up here.
         /// </summary>
         static string appsurl = AppSettingsVM.Instance.AppUrl;
-        static ProcessHTTPRequest processHttpRequest = new ProcessHTTPRequest();
+        static Common.ProcessHTTPRequest processHttpRequest = new Common.ProcessHTTPRequest();
         static Utils util = new Utils();
 
         /// <summary>

@@ -3,7 +3,6 @@ using Zenvovex.Common;
 using Zenvovex.Models;
 using Travelport.MvvmHelper;
 using Travelport.MvvmHelper.ViewModels;
-using Travelport.Smartpoint.ApplicationModel.Models;
 using Travelport.Smartpoint.Helpers;
 
 namespace Zenvovex.ViewModels

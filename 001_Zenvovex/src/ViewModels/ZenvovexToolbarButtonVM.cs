@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Input;
 using Zenvovex.Common;
+using Travelport.MvvmHelper;
 using Zenvovex.Command;
 using Travelport.MvvmHelper.ViewModels;
 using Travelport.Smartpoint.Helpers.UI;

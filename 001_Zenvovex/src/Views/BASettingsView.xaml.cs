@@ -17,7 +17,7 @@ namespace Zenvovex.Views
     /// </summary>
     public partial class BASettingsView : UserControl
     {
-        ProcessHTTPRequest processHttpRequest = new ProcessHTTPRequest();
+        Common.ProcessHTTPRequest processHttpRequest = new Common.ProcessHTTPRequest();
 
         Utils util = new Utils();
 
@@ -130,7 +130,7 @@ namespace Zenvovex.Views
             this.browser.Address = this.barazaProfileUrl + para;
             this.gridPanelBASettings.Children.Add(this.browser);
 
-            this.browser.KeyboardHandler = new KeyBoardHander();
+            this.browser.KeyboardHandler = new Handlers.KeyBoardHander();
         }
 
         /// <summary>

@@ -32,7 +32,7 @@ namespace Zenvovex.Views
         #region Utils
         Utils util = new Utils();
 
-        ProcessHTTPRequest processHttpRequest = new ProcessHTTPRequest();
+        Common.ProcessHTTPRequest processHttpRequest = new Common.ProcessHTTPRequest();
         string appsurl = AppSettingsVM.Instance.AppUrl;
 
         #endregion
