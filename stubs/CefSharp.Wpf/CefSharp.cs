@@ -107,15 +107,11 @@ namespace CefSharp.JavascriptBinding
 
     public interface IJavascriptNameConverter
     {
-        string ConvertToJavascript(string name);
     }
 
+    /// <summary>Names bound members in camel case for the page; no page runs here.</summary>
     public class CamelCaseJavascriptNameConverter : IJavascriptNameConverter
     {
-        public string ConvertToJavascript(string name)
-        {
-            return string.IsNullOrEmpty(name) ? name : char.ToLowerInvariant(name[0]) + name.Substring(1);
-        }
     }
 }
 

@@ -43,7 +43,6 @@ namespace Travelport.TravelData
 
     public class Country
     {
-        public string Code { get; set; }
         public string Name { get; set; }
     }
 }

@@ -141,13 +141,9 @@ namespace Travelport.Smartpoint.Controls
         public string InputGestureText { get; set; }
         public List<SmartMenuItem> Items { get; } = new List<SmartMenuItem>();
         public System.Windows.Style Style { get { return (System.Windows.Style)style; } set { style = value; } }
+#pragma warning disable CS0067
         public event EventHandler Click;
-
-        /// <summary>What the host does when the agent picks the item.</summary>
-        public void PerformClick()
-        {
-            Click?.Invoke(this, EventArgs.Empty);
-        }
+#pragma warning restore CS0067
     }
 
     public class SmartCommandToolbarButton : System.Windows.Controls.ContentControl
