@@ -40,6 +40,7 @@ namespace Zenvovex.Tests
             var found = ask("System.Threading.Tasks.Extensions");
 
             Assert.Equal("System.Threading.Tasks.Extensions", found.GetName().Name);
+            Assert.Equal(Path.GetDirectoryName(typeof(AssemblyRedirector).Assembly.Location), Path.GetDirectoryName(found.Location));
             Assert.Same(found, ask("System.Threading.Tasks.Extensions"));
             Assert.Null(ask("System.Text.Encoding.CodePages"));
             Assert.Null(ask("Newtonsoft.Json"));
