@@ -51,16 +51,13 @@ namespace Travelport.TravelData
 {
     public class HotelProperty
     {
+        /// <summary>The stand-in's hotel database answers by property number, whatever the stay.</summary>
         public HotelProperty(string propertyNumber, DateTime startDate, DateTime endDate)
         {
             PropertyNumber = propertyNumber;
-            StartDate = startDate;
-            EndDate = endDate;
         }
 
         public string PropertyNumber { get; private set; }
-        public DateTime StartDate { get; private set; }
-        public DateTime EndDate { get; private set; }
     }
 
     /// <summary>A hotel property's description as the host's hotel database holds it.</summary>

@@ -18,9 +18,6 @@ namespace Travelport.Smartpoint.Helpers.UI
         public Connection Connection { get; set; } = new Connection();
         public SmartTerminalWindow SmartTerminalWindow { get; set; } = new SmartTerminalWindow();
         public Dispatcher Dispatcher { get; set; } = Dispatcher.CurrentDispatcher;
-
-        /// <summary>Everything written to this terminal, in order.</summary>
-        public List<string> Output { get; } = new List<string>();
     }
 
     public class Connection
@@ -89,7 +86,6 @@ namespace Travelport.Smartpoint.Helpers.UI
 
         public void AddMessageInTerminal(string message, TEControl control, bool addSom)
         {
-            control.Output.Add(message);
             Console.WriteLine(message + (addSom ? Environment.NewLine + ">" : string.Empty));
         }
 
@@ -228,11 +224,6 @@ namespace Travelport.Smartpoint.Helpers.Core
         /// </summary>
         public void SendHostCommand(string command, TEControl control, bool showInTE)
         {
-            if (showInTE)
-            {
-                control.Output.Add(command);
-            }
-
             var entry = new TerminalEventArgs { TerminalEntry = command };
             if (TerminalCommunication.RaisePreSend(entry))
             {
