@@ -16,6 +16,7 @@ namespace ZenvovexHost
 {
     public static class Program
     {
+        [STAThread]
         public static int Main(string[] args)
         {
             if (args.Length != 1)
@@ -37,6 +38,7 @@ namespace ZenvovexHost
                 var assembly = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Zenvovex.dll"));
                 var plugin = (HostPlugin)Activator.CreateInstance(assembly.GetType("Zenvovex.Plugin"));
                 plugin.Execute();
+                GiveTerminalWindowItsStyles(control);
                 CoreHelper.Instance.RaiseSmartpointReady();
             }
             catch (Exception ex)
@@ -54,6 +56,13 @@ namespace ZenvovexHost
             }
 
             return 0;
+        }
+
+        // The host's terminal window holds the style of the Tools menu's top items. Kept out of Main
+        // because a method that names a WPF type fails as a whole where WPF is missing.
+        static void GiveTerminalWindowItsStyles(TEControl control)
+        {
+            control.SmartTerminalWindow.Resources["TopItemSecundaryPopup"] = new System.Windows.Style();
         }
 
         static BookingFile ReadBookingFile(JObject json)
