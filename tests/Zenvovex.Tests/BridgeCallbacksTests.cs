@@ -29,6 +29,12 @@ namespace Zenvovex.Tests
             Assert.Equal("invoice", File.ReadAllText(files[1]));
             Assert.Equal("Invalid document name: ../../escaped", (string)result["errors"].Single());
             Assert.False(File.Exists(Path.Combine((string)result["folder_path"], "../../escaped.pdf")));
+
+            var program = new JArray(new JObject { ["document_name"] = "Itinerary_ABC123", ["format"] = "exe", ["data"] = "eA==" });
+            var refused = JObject.Parse(new BridgeCallbacks().SaveAndOpenDocuments(program.ToString()));
+            Assert.False((bool)refused["success"]);
+            Assert.Equal("Unsupported document format: exe", (string)refused["errors"].Single());
+            Assert.False(File.Exists(Path.Combine((string)result["folder_path"], "Itinerary_ABC123.exe")));
         }
 
         [Fact]

@@ -439,7 +439,7 @@ namespace Zenvovex.Bridge
         /// </summary>
         private string DecodeHotelRateCode(string code)
         {
-            if (string.IsNullOrEmpty(code) || code.Length < 4)
+            if (string.IsNullOrEmpty(code) || code.Length < 3)
                 return "";
 
             // Room type map: first char
@@ -655,6 +655,11 @@ namespace Zenvovex.Bridge
                         var format = doc.Value<string>("format") ?? "pdf";
 
                         var ext = format;
+                        if (!DocumentFormats.Contains(ext))
+                        {
+                            errors.Add("Unsupported document format: " + format);
+                            continue;
+                        }
                         var filePath = Path.GetFullPath(Path.Combine(folderPath, name + "." + ext));
                         if (!IsInsideFolder(folderPath, filePath))
                         {
@@ -739,6 +744,9 @@ namespace Zenvovex.Bridge
                 }.ToString(Formatting.None);
             }
         }
+
+        /// <summary>Document types the page saves and opens in their default apps.</summary>
+        private static readonly HashSet<string> DocumentFormats = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "pdf", "doc", "docx", "xls", "xlsx" };
 
         private static bool IsInsideFolder(string folder, string path)
         {

@@ -253,7 +253,7 @@ namespace Zenvovex.Common
         /// </summary>
         private static bool IsInvalidApiKeyError(JObject result)
         {
-            if (result == null || result["error"] == null) return false;
+            if (result == null || result["error"] == null || result["error"].Type != JTokenType.Object) return false;
             JToken err = result["error"];
             string code = err["code"] != null ? err["code"].ToString() : "";
             string msg = err["message"] != null ? err["message"].ToString() : "";
@@ -316,12 +316,12 @@ namespace Zenvovex.Common
                 if (File.Exists(configPath))
                 {
                     JObject config = JObject.Parse(File.ReadAllText(configPath));
-                    // A missing file or any read or parse error leaves apiUrl null; the exception
-                    // is discarded.
+                    // A missing file or any read or parse error leaves apiUrl null; a read or
+                    // parse error is logged.
                     apiUrl = config["api_url"] != null ? config["api_url"].ToString() : "";
                 }
             }
-            catch (Exception) { }
+            catch (Exception ex) { DiagnosticLog.Error("PluginAuth.LoadConfig", ex); }
 
             // Load cached API key from LocalAppData (DPAPI-encrypted).
             // EnsureApiKey() will prompt the user if this returns empty.
@@ -368,6 +368,9 @@ namespace Zenvovex.Common
                 return "Plugin login failed (no response from server). Check connectivity and try again.";
 
             JToken err = result["error"];
+            // A bare error value (the reason phrase of a non-JSON error reply) is the message itself.
+            if (err.Type != JTokenType.Object)
+                return "Login failed: " + err;
             string code = err["code"] != null ? err["code"].ToString() : "";
             string msg = err["message"] != null ? err["message"].ToString() : "Authentication failed";
             JToken data = err["data"];
