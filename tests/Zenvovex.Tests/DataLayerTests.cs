@@ -28,6 +28,8 @@ namespace Zenvovex.Tests
             Assert.Empty(tickets[1].TicketData);
             // Only tickets whose coupon matches a selected air segment count.
             Assert.Equal("1251234567890", data.GetSelectedPassegerTickets(new[] { 1, 2 }.ToList(), new[] { 1 }.ToList()).Single().TicketNumber);
+            // A selected hotel segment has no coupons and is passed over.
+            Assert.Equal("1251234567890", data.GetSelectedPassegerTickets(new[] { 1 }.ToList(), new[] { 2, 1 }.ToList()).Single().TicketNumber);
         }
 
         [Fact]

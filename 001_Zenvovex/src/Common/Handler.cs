@@ -293,7 +293,7 @@ namespace Zenvovex.Common
             tsmsWindow.Closed -= TsmsWindow_Closed;
             tsmsView = null;
             tsmsWindow = null;
-            System.Environment.SetEnvironmentVariable("tsmsView", "Closed");
+            System.Environment.SetEnvironmentVariable("tsmsWindow", "Closed");
         }
 
         private void BAsWindow_Closed(object sender, EventArgs e)

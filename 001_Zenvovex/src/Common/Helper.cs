@@ -110,7 +110,7 @@ namespace Zenvovex.Common
         {
             SmartMenuItem childMenuItem = new SmartMenuItem();
             childMenuItem.Keyword = keyword;
-            childMenuItem.Header = keyword;
+            childMenuItem.Header = header;
             childMenuItem.Click += (sender, e) => {
                 // Lets pending UI events run before the command goes to the host. An empty command
                 // sends nothing.

@@ -22,13 +22,18 @@ namespace Zenvovex.Common
 
     /// <summary>
     /// The settings are read again on every call. When MailBox is null, the properties from an
-    /// earlier call are reused.
+    /// earlier call are reused; with none, a message is shown and nothing is sent.
     /// </summary>
     public async void Send(MimeMessage emailMessage)
     {
       if (_emailSettings.MailBox != null)
       {
         mailBoxProperties = _emailSettings.MailBox;
+      }
+      if (mailBoxProperties == null)
+      {
+        Helper.ShowMessageBox("Mailbox settings are not configured.");
+        return;
       }
 
       using (var client = new SmtpClient())
@@ -60,6 +65,11 @@ namespace Zenvovex.Common
         catch (MailKit.Net.Smtp.SmtpProtocolException ex)
         {
           Helper.ShowMessageBox($"Protocol error while trying to connect: {ex.Message}");
+          return;
+        }
+        catch (Exception ex)
+        {
+          Helper.ShowMessageBox($"Error trying to connect: {ex.Message}");
           return;
         }
 
@@ -94,6 +104,11 @@ namespace Zenvovex.Common
           SaveToFolder(emailMessage, "Sent");
           Helper.ShowMessageBox("Message successfully sent");
         }
+        catch (MailKit.Net.Smtp.SmtpCommandException ex)
+        {
+          Helper.ShowMessageBox($"StatusCode: {ex.StatusCode}, Error trying to send: {ex.Message}");
+          return;
+        }
         catch (MailKit.Net.Smtp.SmtpProtocolException ex)
         {
           Helper.ShowMessageBox($"Protocol error while trying to connect: {ex.Message}");
@@ -115,6 +130,11 @@ namespace Zenvovex.Common
       if (_emailSettings.MailBox != null)
       {
         mailBoxProperties = _emailSettings.MailBox;
+      }
+      if (mailBoxProperties == null)
+      {
+        Helper.ShowMessageBox("Mailbox settings are not configured.");
+        return;
       }
 
       var folderPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
@@ -158,35 +178,29 @@ namespace Zenvovex.Common
 
         if (imapFolder == "Sent")
         {
-          // The message is appended only when the server advertises the MOVE capability. Otherwise
-          // nothing is stored and no message is shown. The same condition applies to drafts.
-          if (client.Capabilities.HasFlag(ImapCapabilities.Move))
+          // Appending needs no server capability; a failure, such as a server without special
+          // folders, is shown. The same applies to drafts.
+          try
           {
-            try
-            {
-              await client.GetFolder(MailKit.SpecialFolder.Sent).AppendAsync(emailMessage);
-            }
-            catch (Exception ex)
-            {
-              Helper.ShowMessageBox($"Error saving message: {ex.Message}");
-              return;
-            }
+            await client.GetFolder(MailKit.SpecialFolder.Sent).AppendAsync(emailMessage);
+          }
+          catch (Exception ex)
+          {
+            Helper.ShowMessageBox($"Error saving message: {ex.Message}");
+            return;
           }
         }
         else if (imapFolder == "Draft")
         {
-          if (client.Capabilities.HasFlag(ImapCapabilities.Move))
+          try
           {
-            try
-            {
-              await client.GetFolder(MailKit.SpecialFolder.Drafts).AppendAsync(emailMessage);
-              Helper.ShowMessageBox("Message saved in draft folder");
-            }
-            catch (Exception ex)
-            {
-              Helper.ShowMessageBox($"Error savimg message: {ex.Message}");
-              return;
-            }
+            await client.GetFolder(MailKit.SpecialFolder.Drafts).AppendAsync(emailMessage);
+            Helper.ShowMessageBox("Message saved in draft folder");
+          }
+          catch (Exception ex)
+          {
+            Helper.ShowMessageBox($"Error savimg message: {ex.Message}");
+            return;
           }
         }
         // This is reached only when no step returned early. Otherwise disposal of the client

@@ -135,9 +135,10 @@ namespace Zenvovex.Common
         {
             try
             {
-                var fs = new FileStream(fileName, FileMode.Create, FileAccess.Write);
-                fs.Write(byteArray, 0, byteArray.Length);
-                fs.Close();
+                using (var fs = new FileStream(fileName, FileMode.Create, FileAccess.Write))
+                {
+                    fs.Write(byteArray, 0, byteArray.Length);
+                }
                 return true;
             }
             catch (Exception exception)

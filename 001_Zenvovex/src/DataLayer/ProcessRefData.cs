@@ -135,11 +135,6 @@ namespace Zenvovex.DataLayer
                             sSRCodesRefList.Add(item);
                         }
                     }
-
-                    if (sqlComm != null)
-                    {
-                        sqlComm.Dispose();
-                    }
                 }
                 catch (Exception ex)
                 {
@@ -149,7 +144,11 @@ namespace Zenvovex.DataLayer
                 }
                 finally
                 {
-                    // Closing in finally runs even when the query fails partway.
+                    // Disposing and closing in finally runs even when the query fails partway.
+                    if (sqlComm != null)
+                    {
+                        sqlComm.Dispose();
+                    }
                     if (cnn != null)
                     {
                         cnn.Close();

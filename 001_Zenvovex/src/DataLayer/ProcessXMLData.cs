@@ -458,7 +458,8 @@ namespace Zenvovex.DataLayer
                       // Each BaggDispInfo collects the BaggDispFQandFQBB nodes that directly
                       // follow it, until the next BaggDispInfo or another element. For example,
                       // Info, FQ, FQ, Info, FQ gives two details with two entries and one entry.
-                      while (innerNode.LocalName.Equals("BaggDispInfo") || innerNode.LocalName.Equals("BaggDispFQandFQBB"))
+                      // Past the last child the node is null, which ends the run.
+                      while (innerNode != null && (innerNode.LocalName.Equals("BaggDispInfo") || innerNode.LocalName.Equals("BaggDispFQandFQBB")))
                       {
                         if (innerNode.LocalName.Equals("BaggDispInfo"))
                         {
@@ -472,7 +473,7 @@ namespace Zenvovex.DataLayer
                           List<BaggDispFQandFQBB> baggDispFQandFQBBs = new List<BaggDispFQandFQBB>();
                           bagIndex = bagIndex + 1;
                           innerNode = validTicketInfoChildNodes[bagIndex];
-                          while (innerNode.LocalName.Equals("BaggDispFQandFQBB"))
+                          while (innerNode != null && innerNode.LocalName.Equals("BaggDispFQandFQBB"))
                           {
                             StringReader stringReader1 = new StringReader(innerNode.OuterXml.ToString());
                             XmlSerializer xmlTicketInfoDisplay1 = new XmlSerializer(typeof(BaggDispFQandFQBB), new XmlRootAttribute("BaggDispFQandFQBB"));

@@ -1440,8 +1440,8 @@ namespace Zenvovex.DataLayer
                     }
 
                     var secondsectionoflegInfo = new StringBuilder();
-                    // A continuation leg has no break on the next leg header, so it collects every
-                    // service line from here to the end of the response.
+                    // As for a first leg, a continuation leg collects service lines until the next
+                    // leg header line.
                     for (int ii = i + 1; ii < segsvcdata.Count; ii++)
                     {
                         var pdata2 = segsvcdata[ii];
@@ -1453,6 +1453,11 @@ namespace Zenvovex.DataLayer
                                 secondsectionoflegInfo.Append(leg.OtherFlightServices);
                                 secondsectionoflegInfo.Append(" ");
                             }
+                        }
+
+                        if (Regex.IsMatch(pdata2, nextcityflightpatern))
+                        {
+                            break;
                         }
                     }
 
@@ -1736,11 +1741,15 @@ namespace Zenvovex.DataLayer
 
                 if (selectedSegments.Any())
                 {
-                    // Segment numbers that are not air segments add null entries, which throws
-                    // when the coupon match reads their carrier.
+                    // Segment numbers that are not air segments are left out, as they have no
+                    // coupons to match.
                     foreach (var item in selectedSegments)
                     {
-                        easpasen.Add(this.GetAirSegment(item));
+                        var airSegment = this.GetAirSegment(item);
+                        if (airSegment != null)
+                        {
+                            easpasen.Add(airSegment);
+                        }
                     }
                 }
 

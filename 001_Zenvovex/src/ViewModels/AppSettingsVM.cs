@@ -61,10 +61,9 @@ namespace Zenvovex.ViewModels
                 appConnection = JsonConvert.DeserializeObject<AppConnection>(System.IO.File.ReadAllText(zenvovexSettingsFile));
                 if (appConnection != null)
                 {
-                    // A file that lacks either key sets that address to null and replaces the
-                    // default.
-                    _appUrl = appConnection.Url;
-                    _lorrefenProfileUrl = appConnection.TDOrgProfileUrl;
+                    // A file that lacks either key keeps that address's default.
+                    _appUrl = appConnection.Url ?? _appUrl;
+                    _lorrefenProfileUrl = appConnection.TDOrgProfileUrl ?? _lorrefenProfileUrl;
                 }
             }
             else

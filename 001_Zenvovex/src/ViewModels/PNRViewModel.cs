@@ -158,9 +158,7 @@ namespace Zenvovex.ViewModels
             set
             {
                 _showBookingClass = value;
-                // The change is raised under "ShowBookingClass", which differs in case from the
-                // property name, so bindings to showBookingClass do not see the change.
-                OnPropertyChanged("ShowBookingClass");
+                OnPropertyChanged("showBookingClass");
             }
         }
         public bool showFare
@@ -906,8 +904,8 @@ namespace Zenvovex.ViewModels
                         journeyDestination = et_journeyDestination,
                         baggage = baggageAllowance,
                         fareBasis = fareBasis,
-                        notValidBeforeDate = notValidAfterDate,
-                        notValidAfterDate = notValidBeforeDate
+                        notValidBeforeDate = notValidBeforeDate,
+                        notValidAfterDate = notValidAfterDate
                     });
                 }
 
@@ -938,11 +936,11 @@ namespace Zenvovex.ViewModels
                 if (generalQuoteDetails != null)
                 {
                     et_baseCurrency = generalQuoteDetails.BaseFareCurrency;
-                    // Tax amounts are parsed with the current culture, while the base and
-                    // equivalent amounts use the invariant culture.
+                    // Tax, total, base and equivalent amounts are all parsed with the invariant
+                    // culture.
                     et_taxAmount = (from tax in generalQuoteDetails.TaxDataAry.TaxData
-                                    select tax.Amt).ToList().Sum(am => double.Parse(am));
-                    et_totalAmount = double.Parse(generalQuoteDetails.TotAmt);
+                                    select tax.Amt).ToList().Sum(am => double.Parse(am, CultureInfo.InvariantCulture));
+                    et_totalAmount = double.Parse(generalQuoteDetails.TotAmt, CultureInfo.InvariantCulture);
                     et_markupAmount = sTicket.dgridMarkupAmount;
                     et_totalCurrency = generalQuoteDetails.TotCurrency;
                     et_taxCurrency = et_totalCurrency;
@@ -1947,12 +1945,12 @@ namespace Zenvovex.ViewModels
         {
             try
             {
-                // Open file for writing 
-                System.IO.FileStream _FileStream = new System.IO.FileStream(_FileName, System.IO.FileMode.Create, System.IO.FileAccess.Write);
-                // Writes a block of bytes to this stream using data from a byte array. 
-                _FileStream.Write(_ByteArray, 0, _ByteArray.Length);
-                // close file stream 
-                _FileStream.Close();
+                // Open file for writing; the using block closes it even when the write fails
+                using (System.IO.FileStream _FileStream = new System.IO.FileStream(_FileName, System.IO.FileMode.Create, System.IO.FileAccess.Write))
+                {
+                    // Writes a block of bytes to this stream using data from a byte array. 
+                    _FileStream.Write(_ByteArray, 0, _ByteArray.Length);
+                }
 
                 return true;
             }

@@ -1160,11 +1160,11 @@ namespace Zenvovex.ViewModels
                 string t_number = string.IsNullOrEmpty(eTicketNum.LastTkNum) ? aRL : aRL + "-" + lAST_tk_num;
                 this.processpnr.TicketHasFiledFare(t_number);
                 bool isUsedTicket = false;
-                // A ticket row is added once a matching passenger is found. The markup always
-                // starts at 0 for the user to edit.
-                if (!s.UsedTicket)
+                // A row is added for a ticket not marked as used, once a matching passenger is
+                // found. The markup always starts at 0 for the user to edit.
+                if (s.UsedTicket)
                 {
-                  isUsedTicket = false;
+                  isUsedTicket = true;
                 }
                 if (!isUsedTicket) { 
                   var assocPassList = s.AssocPsgrs;
@@ -1568,13 +1568,13 @@ namespace Zenvovex.ViewModels
             string[] values = tmpTaxData.Select(am => am.Amt).ToArray();
             double[] nums = new double[values.Length];
             for (int i = 0; i < values.Length; i++)
-              double.TryParse(values[i], out nums[i]);
+              double.TryParse(values[i], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out nums[i]);
             p_Total_Tax_Amount = nums.Sum();
 
             foreach (TaxData t_item in tmpTaxData)
             {
               double tax_total_amt = 0.00;
-              double.TryParse(t_item.Amt, out tax_total_amt);
+              double.TryParse(t_item.Amt, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out tax_total_amt);
               string taxt_total_curr = sGenQuoteDetails.TotCurrency;
               string taxt_total_country = t_item.Country;
               TdTax tdtax = new TdTax() { CountryCode = taxt_total_country, TaxAmount = tax_total_amt, TaxCurrency = taxt_total_curr };
@@ -1610,7 +1610,7 @@ namespace Zenvovex.ViewModels
 
           // If the stripped text is still not a number, TryParse leaves the total at 0, and the
           // receipt then shows a zero total and not an error.
-          double.TryParse(p_tmptotalamount_no_fop, out p_Total_Amount);
+          double.TryParse(p_tmptotalamount_no_fop, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out p_Total_Amount);
           p_Markup_Amount = sTicket.DgridMarkupAmount;
           p_currency_Total = sGenQuoteDetails.TotCurrency;
         p_currency_BaseTax = p_currency_Total;
@@ -1619,11 +1619,11 @@ namespace Zenvovex.ViewModels
         // one currency with a total in another reports EquivAmt in EquivCurrency.
         if (p_currency_Total.Equals(p_currency_BaseFare))
         {
-          double.TryParse(sGenQuoteDetails.BaseFareAmt, out p_BaseFare);
+          double.TryParse(sGenQuoteDetails.BaseFareAmt, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out p_BaseFare);
         }
         else
         {
-          double.TryParse(sGenQuoteDetails.EquivAmt, out p_BaseFare);
+          double.TryParse(sGenQuoteDetails.EquivAmt, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out p_BaseFare);
           p_currency_BaseFare = sGenQuoteDetails.EquivCurrency;
         }
         p_baseplusmarkup = p_BaseFare + p_Markup_Amount;
@@ -1645,7 +1645,7 @@ namespace Zenvovex.ViewModels
           {
             p_otherFopFOP = "Credit";
           }
-          if (p_cash.Equals("2"))
+          else if (p_cash.Equals("2"))
           {
             p_otherFopFOP = "Cash";
           }

@@ -13,14 +13,14 @@ namespace Zenvovex.ViewModels
     /// </summary>
     public class ZenvovexSettingsVM : ViewModelBase
     {
-        /// <summary>
-        /// Built on first use of the class, so both files are read at that point only; later edits
-        /// to the files are not seen.
-        /// </summary>
-        private static ZenvovexSettingsVM _instance = new ZenvovexSettingsVM();
         private static string appDataFolder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
         private static string tsFullPath = string.Format(@"{0}\Zenvovex\zenvovexsettings.json", appDataFolder);
         private static string emlFullPath = string.Format(@"{0}\Zenvovex\emailsettings.json", appDataFolder);
+        /// <summary>
+        /// Built on first use of the class, after the paths above, so both files are read at that
+        /// point only; later edits to the files are not seen.
+        /// </summary>
+        private static ZenvovexSettingsVM _instance = new ZenvovexSettingsVM();
 
         public ZenvovexSettingsVM()
         {

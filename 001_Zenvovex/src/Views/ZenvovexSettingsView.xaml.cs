@@ -449,12 +449,12 @@ namespace Zenvovex.Views
 
 
                     // All the mailbox fields are copied only when a sender email is present and
-                    // valid. Saving still continues afterwards, so the file is written with the
-                    // view model's earlier mailbox values if this block is skipped.
+                    // valid. With no sender email, saving still continues, so the file is written
+                    // with the view model's earlier mailbox values.
                     if (!string.IsNullOrEmpty(tbxSenderEmail.Text))
                     {
-                        // An invalid address only shows a message box. It does not stop the save
-                        // below.
+                        // An invalid address shows a message box and stops the save, so the window
+                        // stays open with the edits.
                         if (util.IsValidEmail(tbxSenderEmail.Text))
                         {
                             this.zenvovexSettingsVM.EmailName = tbxSenderFullname.Text;
@@ -473,13 +473,13 @@ namespace Zenvovex.Views
                             // fails, it sets the out value to 0, so text such as "99999999999"
                             // that overflows Int32 is stored as port 0. NumberValidationTextBox
                             // only blocks non-digit keystrokes.
-                            int imapPort = 143;
+                            int imapPort = 993;
                             int smtpPort = 587;
 
                             if (!string.IsNullOrEmpty(tbxImapPort.Text))
                             {
                                 // The return value is ignored. After a failed parse, imapPort is
-                                // 0, not 143.
+                                // 0, not 993.
                                 Int32.TryParse(tbxImapPort.Text, out imapPort);
                             }
 
@@ -512,6 +512,7 @@ namespace Zenvovex.Views
                         else
                         {
                             Helper.ShowMessageBox("Email address is not valid");
+                            return;
                         }
                     }
                 }
@@ -1427,8 +1428,8 @@ namespace Zenvovex.Views
 
                 try
                 {
-                    // Only SMTP command and protocol errors are caught here. Socket, timeout and
-                    // TLS exceptions propagate out of this async void handler.
+                    // SMTP command and protocol errors get their own messages; any other failure,
+                    // such as a socket, timeout, TLS or port error, returns early with its message.
                     await smtpClient.ConnectAsync(smtpServer, smtpPort, options);
                 }
                 catch (MailKit.Net.Smtp.SmtpCommandException ex)
@@ -1439,6 +1440,11 @@ namespace Zenvovex.Views
                 catch (MailKit.Net.Smtp.SmtpProtocolException ex)
                 {
                     Helper.ShowMessageBox(String.Format("Protocol error while trying to connect: {0}", ex.Message));
+                    return;
+                }
+                catch (Exception ex)
+                {
+                    Helper.ShowMessageBox(String.Format("Error trying to connect: {0}", ex.Message));
                     return;
                 }
 
