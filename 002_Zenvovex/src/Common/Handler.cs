@@ -124,6 +124,8 @@ namespace Zenvovex.Common
             // Refreshes PCC and agent ID from the current Smartpoint session on every call, so a
             // change of sign-on is picked up.
             utils.GetAgencyInformation();
+            var previousWindow = browserWindow;
+            var previousView = browserView;
 
             try
             {
@@ -192,14 +194,15 @@ namespace Zenvovex.Common
                 Helper.SendTerminalOutput($"{Environment.NewLine}Zenvovex: {ex.Message}", true);
 
                 // If creation failed partway, the half-built Chromium view is disposed so the
-                // browser process is not left running, and both fields are reset.
-                if (browserView != null)
+                // browser process is not left running, and both fields go back to the window
+                // opened earlier, if any.
+                if (browserView != null && browserView != previousView)
                 {
                     try { browserView.CloseBrowser(); } catch { }
-                    browserView = null;
                 }
 
-                browserWindow = null;
+                browserView = previousView;
+                browserWindow = previousWindow;
             }
         }
 
@@ -270,6 +273,8 @@ namespace Zenvovex.Common
         void ShowBrowserWindow(string mode)
         {
             utils.GetAgencyInformation();
+            var previousWindow = browserWindow;
+            var previousView = browserView;
 
             try
             {
@@ -324,35 +329,41 @@ namespace Zenvovex.Common
             {
                 Helper.SendTerminalOutput($"{Environment.NewLine}Zenvovex: {ex.Message}", true);
 
-                // close browser view if it was created
-                if (browserView != null)
+                // close browser view if it was created; a window opened earlier stays tracked
+                if (browserView != null && browserView != previousView)
                 {
                     try { browserView.CloseBrowser(); } catch { }
-                    browserView = null;
                 }
 
-                browserWindow = null;
+                browserView = previousView;
+                browserWindow = previousWindow;
             }
         }
 
         /// <summary>
         /// Unsubscribes first so the window no longer holds a reference to this handler, then
-        /// disposes the Chromium view, which closing the window alone does not do.
+        /// disposes the Chromium view, which closing the window alone does not do. The window
+        /// closed is the sender, so a window opened after it keeps its view and stays tracked.
         /// </summary>
         void OnBrowserWindowClosed(object sender, EventArgs e)
         {
-            if (browserWindow != null)
+            var closedWindow = sender as ISmartBrowserWindow;
+            if (closedWindow != null)
             {
-                browserWindow.Closed -= OnBrowserWindowClosed;
+                closedWindow.Closed -= OnBrowserWindowClosed;
             }
 
-            if (browserView != null)
+            var closedView = closedWindow?.Content as BrowserView;
+            if (closedView != null)
             {
-                browserView.CloseBrowser();
+                closedView.CloseBrowser();
+            }
+
+            if (closedWindow == browserWindow)
+            {
                 browserView = null;
+                browserWindow = null;
             }
-
-            browserWindow = null;
         }
 
         /// <summary>

@@ -40,6 +40,8 @@ namespace Zenvovex.Views
 
         public void CloseBrowser()
         {
+            // The closed view no longer needs disposing at shutdown, so the dispatcher lets it go.
+            Dispatcher.ShutdownStarted -= OnDispatcherShutDownStarted;
             try
             {
                 // Swallows errors because the browser may already be disposed when shutdown and
