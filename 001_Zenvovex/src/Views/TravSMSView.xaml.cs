@@ -59,7 +59,8 @@ namespace Zenvovex.Views
         {
             InitializeComponent();
             // The view model is disposed only when the dispatcher shuts down, not when this
-            // control unloads.
+            // control unloads. The subscription lasts while the control is loaded, so a view
+            // that is unloaded for good can be collected.
             Dispatcher.ShutdownStarted += OnDispatcherShutDownStarted;
         }
 
@@ -92,7 +93,15 @@ namespace Zenvovex.Views
         /// </summary>
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
+            // Subscribes again after an unload; removing first keeps a single subscription.
+            Dispatcher.ShutdownStarted -= OnDispatcherShutDownStarted;
+            Dispatcher.ShutdownStarted += OnDispatcherShutDownStarted;
             Authenticate();
+        }
+
+        private void UserControl_Unloaded(object sender, RoutedEventArgs e)
+        {
+            Dispatcher.ShutdownStarted -= OnDispatcherShutDownStarted;
         }
 
         private void DgridPassengers_Unloaded(object sender, RoutedEventArgs e)
